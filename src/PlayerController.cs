@@ -32,6 +32,8 @@ public class PlayerController : MonoBehaviour
     private Quaternion startRotation;
     private float baseForwardSpeed;
     private float baseCollectRange;
+    private Coroutine speedBoostCoroutine;
+    private Coroutine rangeBoostCoroutine;
 
     /// <summary>
     /// rb is set in Awake so other Start methods can already use it.
@@ -127,10 +129,8 @@ public class PlayerController : MonoBehaviour
 
     public void TemporarySpeedBoost(float amount, float duration)
     {
-        // Stopping by name does not stop a coroutine that was started from an IEnumerator, so an
-        // earlier boost can end a later one early.
-        StopCoroutine("SpeedBoostCoroutine");
-        StartCoroutine(SpeedBoostCoroutine(amount, duration));
+        if (speedBoostCoroutine != null) StopCoroutine(speedBoostCoroutine);
+        speedBoostCoroutine = StartCoroutine(SpeedBoostCoroutine(amount, duration));
     }
 
     IEnumerator SpeedBoostCoroutine(float amount, float duration)
@@ -144,8 +144,8 @@ public class PlayerController : MonoBehaviour
 
     public void TemporaryRangeBoost(float amount, float duration)
     {
-        StopCoroutine("RangeBoostCoroutine");
-        StartCoroutine(RangeBoostCoroutine(amount, duration));
+        if (rangeBoostCoroutine != null) StopCoroutine(rangeBoostCoroutine);
+        rangeBoostCoroutine = StartCoroutine(RangeBoostCoroutine(amount, duration));
     }
 
     IEnumerator RangeBoostCoroutine(float amount, float duration)
