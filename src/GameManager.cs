@@ -246,6 +246,12 @@ public class GameManager : MonoBehaviour
             Destroy(child.gameObject);
         }
 
+        for (int i = 0; i < leaderboard.Count; i++)
+        {
+            GameObject entry = Instantiate(leaderboardEntryPrefab, leaderboardContent);
+            entry.GetComponent<TMP_Text>().text = (i + 1) + ". " + leaderboard[i].name + " - " + leaderboard[i].score;
+        }
+
         // This only reacts if the button went down in the same frame the round ended.
         if (Input.GetKeyDown(KeyCode.Joystick1Button1))
         {
