@@ -130,7 +130,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        // Button 1 doubles as next player on the results screen and as start everywhere else.
+        // Button 1 doubles as next player on the results screen and as start on the login screen.
         if (Input.GetKeyDown(KeyCode.JoystickButton1) && !isPlaying)
         {
             if (leaderboardPanel.activeSelf)
@@ -166,6 +166,9 @@ public class GameManager : MonoBehaviour
 
     void OnStartGame()
     {
+        // Starts only from the login screen, not again during the cut screen, countdown or results.
+        if (!loginPanel.activeSelf) return;
+
         // Input is ignored until CountdownAndStart sets this back to true.
         isPlaying = false;
         currentName = nameInput.text;

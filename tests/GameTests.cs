@@ -80,13 +80,13 @@ public class GameTests
         foreach (string count in new[] { "3", "2", "1" })
         {
             Assert.Equal(count, Game.countdownText.text);
-            Do("wait 1");
+            Do("key Space", "wait 1");
         }
         Assert.Equal("Başla!", Game.countdownText.text);
         Assert.False(Game.IsPlaying);
 
         Do("wait 0.5");
-        Assert.False(Game.countPanel.activeSelf);
+        Assert.False(Game.countPanel.activeSelf || Game.cutPanel.activeSelf);
         Assert.True(Game.gamePanel.activeSelf);
         Assert.True(Game.IsPlaying);
     }
@@ -108,6 +108,10 @@ public class GameTests
         Assert.False(Game.gamePanel.activeSelf);
         Assert.True(Game.leaderboardPanel.activeSelf);
         Assert.Equal(0f, Time.timeScale);
+
+        Do("key Space", "wait 0.5");
+        Assert.True(Game.leaderboardPanel.activeSelf);
+        Assert.False(Game.cutPanel.activeSelf);
     }
 
     [Fact]
