@@ -11,15 +11,30 @@ public abstract class Collectible : MonoBehaviour
     public static List<Collectible> allCollectibles = new List<Collectible>();
     public int points = 10;
 
+    private Vector3 startPosition;
+    private Vector3 startScale;
+
     public abstract void ApplyEffect(PlayerController player);
+
+    void Start()
+    {
+        // Taken once the spawner has placed and parented the pickup.
+        startPosition = transform.position;
+        startScale = transform.localScale;
+    }
 
     void OnEnable()
     {
         // The guard is needed because OnEnable runs again each time a pickup is re-enabled after
-        // collection.
+        // collection; then it goes back to where it was and to its size before it was pulled in.
         if (!allCollectibles.Contains(this))
         {
             allCollectibles.Add(this);
+        }
+        else
+        {
+            transform.position = startPosition;
+            transform.localScale = startScale;
         }
     }
     void OnTriggerEnter(Collider other)

@@ -209,6 +209,7 @@ public class GameTests
         Game.roundTime = 2f;
         Play();
         Collectible pickup = Place(prefabs[0], 20f);
+        string placed = pickup.transform.position.ToString();
         Do("steer 1", "wait 2.5");
         Assert.False(pickup.gameObject.activeSelf);
 
@@ -220,6 +221,8 @@ public class GameTests
         Assert.Equal(0f, scene.player.transform.eulerAngles.y);
         Assert.Equal("(0.0, 5.0, -10.0)", scene.cameraFollow.transform.position.ToString());
         Assert.True(pickup.gameObject.activeSelf);
+        Assert.Equal(placed, pickup.transform.position.ToString());
+        Assert.Equal(Vector3.one.ToString(), pickup.transform.localScale.ToString());
     }
 
     [Fact]
