@@ -95,7 +95,7 @@ public class GameManager : MonoBehaviour
 
     void Update()
     {
-        HandlerTimer();
+        HandleTimer();
         HandleJoystickInput();
         HandleMusic();
     }
@@ -149,7 +149,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    void HandlerTimer()
+    void HandleTimer()
     {
         if (isPlaying)
         {
@@ -242,7 +242,7 @@ public class GameManager : MonoBehaviour
         leaderboard.Sort((a, b) => b.score.CompareTo(a.score));
 
         // The whole list is rewritten to the file after every round.
-        SaveLeaderBoard();
+        SaveLeaderboard();
 
         foreach (Transform child in leaderboardContent)
         {
@@ -353,7 +353,7 @@ public class GameManager : MonoBehaviour
         UpdateUI();
     }
 
-    void SaveLeaderBoard()
+    void SaveLeaderboard()
     {
         LeaderboardData data = new LeaderboardData();
         data.players = leaderboard;
