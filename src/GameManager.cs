@@ -84,8 +84,8 @@ public class GameManager : MonoBehaviour
         Time.timeScale = 0;
 
         // The leaderboard file goes to the desktop folder instead of Unity's persistent data path.
-        string persistentDataPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-        saveFilePath = Path.Combine(persistentDataPath, "leaderboard.json");
+        string desktopPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
+        saveFilePath = Path.Combine(desktopPath, "leaderboard.json");
 
         LoadLeaderboard();
 
@@ -226,10 +226,10 @@ public class GameManager : MonoBehaviour
         gamePanel.SetActive(false);
         leaderboardPanel.SetActive(true);
 
-        PlayerMotorSound powerUpMotorSound = FindAnyObjectByType<PlayerMotorSound>();
-        if (powerUpMotorSound != null)
+        PlayerMotorSound playerMotorSound = FindAnyObjectByType<PlayerMotorSound>();
+        if (playerMotorSound != null)
         {
-            powerUpMotorSound.StopMotorSound();
+            playerMotorSound.StopMotorSound();
      
         }
 
